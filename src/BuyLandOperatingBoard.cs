@@ -52,7 +52,7 @@ namespace GameDemo
         {
             this.parentStep = parentStep;
             texture = GlobalInfo.content.Load<Texture2D>("BuyLandOperatingBoard");
-            font = GlobalInfo.content.Load<SpriteFont>("font");
+            font = GlobalInfo.content.Load<SpriteFont>("Font");
 
             Texture2D releaseButton = GlobalInfo.content.Load<Texture2D>("okButton");
             Texture2D pressButton = GlobalInfo.content.Load<Texture2D>("okButtonP");

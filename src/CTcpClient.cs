@@ -4,7 +4,6 @@ using System.Net;
 using System.Net.Sockets;
 
 using Utility;
-using System.Windows.Forms;
 
 namespace GameDemo
 {

@@ -17,6 +17,7 @@ namespace GameDemo
 
         MoneyCard,//金钱卡
         CarbonCard,//碳点排放卡
-        PowerCard
+        PowerCard,
+        ACTION
     }
 }

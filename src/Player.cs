@@ -23,8 +23,8 @@ namespace GameDemo
         /// </summary>
         public System.Collections.ArrayList ownLandIDArray = new System.Collections.ArrayList(); // 玩家拥有的地区ID的数组
         public int ownLandNum = 0;
-        public System.Collections.ArrayList buildCardList;
-        public System.Collections.ArrayList actionCardList;
+        public System.Collections.ArrayList buildCardList = new System.Collections.ArrayList();
+        public System.Collections.ArrayList actionCardList = new System.Collections.ArrayList();
         public int[] CardNum = new int[9];
         public float ecology = 0.0f;
         public float economy = 0.0f;

@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework;
 using System.Collections;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using SpriteFontX;
-using System.Windows.Forms;
 
 namespace GameDemo
 {

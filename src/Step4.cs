@@ -3,7 +3,6 @@ using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 //该类的功能发牌, 并将发的牌的信息发给服务器.
@@ -56,6 +55,7 @@ namespace GameDemo
         {
             winerNum = -1;
             font = GlobalInfo.content.Load<SpriteFont>("SpriteFont1");
+            endTexture = GlobalInfo.content.Load<Texture2D>("gameEnd");
             this.gameFlow = gameFlow;
             this.distributeCard = new DistributeCard();
         }

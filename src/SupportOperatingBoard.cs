@@ -57,7 +57,7 @@ namespace GameDemo
         public SupportOperatingBoard(Step2 parentStep)
         {
             this.parentStep = parentStep;
-            font = GlobalInfo.content.Load<SpriteFont>("font");
+            font = GlobalInfo.content.Load<SpriteFont>("Font");
             InitData();
         }
 
