@@ -78,8 +78,6 @@ namespace GameDemo
                 IPAddress ipaddress = IPAddress.Parse(address);
                 //创建一个tcpclient
                 client.Connect(ipaddress, 12345);
-                //设置10ms超时
-                client.ReceiveTimeout = 10;
                 
 
                 //进行名字的发送
@@ -89,6 +87,8 @@ namespace GameDemo
                 //等待服务器返回id
                 byte[] recvBuf = ReceiveMessge();
                 GlobalInfo.player.id = ByteUtil.bytesToint32(recvBuf);
+                //设置10ms超时
+                client.ReceiveTimeout = 10;
                 ((Player)GlobalInfo.playerList[0]).id = GlobalInfo.player.id;
                 ((Player)GlobalInfo.playerList[0]).name = GlobalInfo.player.name;
                 Game1.isLogined = true;

@@ -81,8 +81,7 @@ namespace GameDemo
             string[] words = text.Split(' ');
             int delth = 0;
             string showDrawn = "";
-            // With a single word, showDrawn stays empty and that word is never drawn.
-            if (words.Length > 1)
+            if (words.Length > 0)
             {
                 showDrawn = words[0];
             }

@@ -75,7 +75,7 @@ namespace GameDemo
             texture_bcardResult = LoadTextures("bcardResult", 3);
 
             // Slot 0 is the local player; the avatars stand above each parameter box.
-            Vector2[] avatarPosition = { new Vector2(725, 545), new Vector2(5, 70), new Vector2(811, 70) };
+            Vector2[] avatarPosition = { new Vector2(725, 530), new Vector2(5, 55), new Vector2(811, 55) };
             playerList = new System.Collections.ArrayList();
             for (int i = 0; i < 3; i++)
             {

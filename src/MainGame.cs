@@ -128,9 +128,11 @@ namespace GameDemo
                     }
                     else
                     {
-                        // Other players fill playerList from index 1 upward, in packet order. The
-                        // local player uses distribution slot 0.
-                        temp = (Player)GlobalInfo.playerList[++curUserNum];
+                        // The other players already carry the ids ReceivePlayerMessage gave them
+                        // with their names, so the packet's id picks the slot. The local player
+                        // uses distribution slot 0.
+                        curUserNum = ((Player)GlobalInfo.playerList[1]).id == tempID ? 1 : 2;
+                        temp = (Player)GlobalInfo.playerList[curUserNum];
                         temp.id = tempID;
                         curPlayerID = curUserNum;
                     }

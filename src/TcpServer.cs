@@ -146,7 +146,7 @@ namespace GameDemo
                             //recv名字
                             byte[] bytes = new byte[100];
                             int recv = serverSocket.Receive(bytes);
-                            string name = Utility.ByteUtil.bytes2string(bytes, 4, recv);
+                            string name = Utility.ByteUtil.bytes2string(bytes, 4, recv - 4);
                             //send id
                             byte[] send = new byte[8];//约定一个包长度，提高性能,第一个是类型，第二个是id
                             Array.Copy(Utility.ByteUtil.int32Tobytes(4), 0, send, 0, 4);
