@@ -206,10 +206,15 @@ namespace GameDemo.Tests
 
         public void Send(byte[] payload)
         {
+            socket.Send(Frame(payload));
+        }
+
+        public static byte[] Frame(byte[] payload)
+        {
             byte[] frame = new byte[4 + payload.Length];
             BitConverter.GetBytes(payload.Length).CopyTo(frame, 0);
             payload.CopyTo(frame, 4);
-            socket.Send(frame);
+            return frame;
         }
 
         public byte[] Receive()
