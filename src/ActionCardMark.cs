@@ -77,6 +77,8 @@ namespace GameDemo
             startIndex += 4;
             sourceID = BitConverter.ToInt32(bytes, startIndex);
             startIndex += 4;
+            // Result is not in the bytes, so a received mark works it out from its counts.
+            CoundResult();
             // A placeholder card is created only when none exists so the card bytes have a target;
             // its fields are then overwritten.
             if (actionCardChoosen == null)

@@ -71,6 +71,8 @@ namespace GameDemo.Tests
 
                 Assert.True(GlobalInfo.isLogined);
                 Assert.Equal(1, GlobalInfo.player.id);
+                // The server lists the player just after it has sent the id.
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => server.playerlist.Count == 1, 2000));
                 Assert.Equal("Joe", ((Player)server.playerlist[1]).name);
             }
             finally
