@@ -4,7 +4,8 @@ using Microsoft.Xna.Framework.Graphics;
 namespace GameDemo
 {
     /// <summary>
-    /// Nine byte-sized values, from ForestCard at 0 to PowerCard at 8.
+    /// Nine byte-sized values, from ForestCard at 0 to PowerCard at 8, then ACTION, the type of a
+    /// placeholder card until received bytes set the real one.
     /// </summary>
     enum CardType : byte
     {

@@ -157,7 +157,7 @@ namespace GameDemo.Tests
         }
 
         [Fact]
-        public void TheDealPacketGoesByPlayerIdAndChangesNothingWhenShortOrOutOfRange()
+        public async Task TheDealPacketGoesByPlayerIdAndChangesNothingWhenShortOrOutOfRange()
         {
             TestGame.Reset();
             TcpListener listener = new TcpListener(IPAddress.Loopback, 12345);
@@ -171,7 +171,7 @@ namespace GameDemo.Tests
                 {
                     server.Receive(new byte[100]);
                     server.Send(Peer.Frame(BitConverter.GetBytes(1)));
-                    Assert.True(connect.Result);
+                    Assert.True(await connect);
                     GlobalInfo.isLogined = true;
                     // The server lists the players already in in its Hashtable's order.
                     byte[] names = { 0, 3, 0, 0, 0, 3, 0, 0, 0, 66, 111, 98, 2, 0, 0, 0, 3, 0, 0, 0, 65, 110, 110 };
