@@ -78,6 +78,8 @@ namespace GameDemo
                 IPAddress ipaddress = IPAddress.Parse(address);
                 //创建一个tcpclient
                 client.Connect(ipaddress, 12345);
+                //等待id时设置1s超时（服务器每100ms接受一次连接）
+                client.ReceiveTimeout = 1000;
                 
 
                 //进行名字的发送

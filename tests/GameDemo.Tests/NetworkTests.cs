@@ -3,7 +3,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
+using System.Threading;
 using Xunit;
 
 namespace GameDemo.Tests
@@ -13,14 +13,7 @@ namespace GameDemo.Tests
         [Fact]
         public void CreateStartsTheServerAndJoinsItOrShowsTheFailure()
         {
-            TestGame.Reset();
-            TestGame.Click(TestGame.Login, "newServerBtn");
-            TestGame.Update();
-            TestGame.Click(TestGame.Field<object>(TestGame.Login, "createplayer"), "inputBtn");
-            TestGame.Type("Host\r");
-            TestGame.Update();
-            Assert.Equal(4, GlobalInfo.boardType);
-            TestGame.Update();
+            TestGame.Create();
 
             Assert.True(GlobalInfo.isLogined);
             Assert.Equal(1, GlobalInfo.player.id);
@@ -84,7 +77,7 @@ namespace GameDemo.Tests
         [Theory]
         [InlineData("127.0.0.1")]
         [InlineData("")]
-        [InlineData("127.0.0")]
+        [InlineData("127.0.0.256")]
         public void JoinWithNoServerOrABadAddressShowsTheFailure(string address)
         {
             JoinTyping(address);
@@ -157,7 +150,7 @@ namespace GameDemo.Tests
         }
 
         [Fact]
-        public async Task TheDealPacketGoesByPlayerIdAndChangesNothingWhenShortOrOutOfRange()
+        public void TheDealPacketGoesByPlayerIdAndChangesNothingWhenShortOrOutOfRange()
         {
             TestGame.Reset();
             TcpListener listener = new TcpListener(IPAddress.Loopback, 12345);
@@ -166,12 +159,19 @@ namespace GameDemo.Tests
             {
                 GlobalInfo.player.name = "Joe";
                 GlobalInfo.client = CTcpClient.getInstance();
-                Task<bool> connect = Task.Run(() => GlobalInfo.client.ConnectToServer("127.0.0.1"));
-                using (Socket server = listener.AcceptSocket())
+                // The game's end waits for its id on this thread, where MonoGame has to stay.
+                Socket accepted = null;
+                Thread serverSide = new Thread(() =>
                 {
-                    server.Receive(new byte[100]);
-                    server.Send(Peer.Frame(BitConverter.GetBytes(1)));
-                    Assert.True(await connect);
+                    accepted = listener.AcceptSocket();
+                    accepted.Receive(new byte[100]);
+                    accepted.Send(Peer.Frame(BitConverter.GetBytes(1)));
+                });
+                serverSide.Start();
+                Assert.True(GlobalInfo.client.ConnectToServer("127.0.0.1"));
+                serverSide.Join();
+                using (Socket server = accepted)
+                {
                     GlobalInfo.isLogined = true;
                     // The server lists the players already in in its Hashtable's order.
                     byte[] names = { 0, 3, 0, 0, 0, 3, 0, 0, 0, 66, 111, 98, 2, 0, 0, 0, 3, 0, 0, 0, 65, 110, 110 };

@@ -141,10 +141,10 @@ namespace GameDemo.Tests
         }
 
         /// <summary>
-        /// Hosts a game through the Create screen, lets two players join and runs until the deal
-        /// animation has ended and GameFlow is in phase 1.
+        /// Clicks Create from a fresh start, types the name Host with Enter and runs the two
+        /// frames that reach and run the network setup.
         /// </summary>
-        public static Peer[] Host()
+        public static void Create()
         {
             Reset();
             Click(Login, "newServerBtn");
@@ -152,7 +152,17 @@ namespace GameDemo.Tests
             Click(Field<object>(Login, "createplayer"), "inputBtn");
             Type("Host\r");
             Update();
+            Assert.Equal(4, GlobalInfo.boardType);
             Update();
+        }
+
+        /// <summary>
+        /// Hosts a game through the Create screen, lets two players join and runs until the deal
+        /// animation has ended and GameFlow is in phase 1.
+        /// </summary>
+        public static Peer[] Host()
+        {
+            Create();
             Assert.True(GlobalInfo.isLogined);
             Peer[] peers = { new Peer("Ann"), new Peer("Bob") };
             UpdateMainUntil(() => Flow != null, 0.25);
