@@ -88,6 +88,7 @@ namespace GameDemo
             districts = new District[13];
             for (int i = 0; i < districts.Length; i++)
             {
+                // Every district has ecology 1; economy and energy vary, and so does its value.
                 Attribute attribute = new Attribute();
                 attribute.Ecology = 1;
                 attribute.Economy = i % 2;
