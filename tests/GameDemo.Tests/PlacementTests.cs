@@ -40,8 +40,12 @@ namespace GameDemo.Tests
             button.OnClick(button, null);
         }
 
-        static void CommitMoney(object board)
+        /// <summary>
+        /// Commits one money card on the open buy-land board and lets it close.
+        /// </summary>
+        static void CommitMoney()
         {
+            object board = TestGame.Field<object>(Step2, "buyLandOpeartingBoard");
             ClickBoardButton(board, "ownCardButtonList", 0);
             TestGame.Click(board, "Button_OK");
             TestGame.UpdateMain(0.3);
@@ -92,7 +96,7 @@ namespace GameDemo.Tests
                 ClickCard(0);
                 ClickDistrict(11);
                 ClickCard(3);
-                CommitMoney(TestGame.Field<object>(Step2, "buyLandOpeartingBoard"));
+                CommitMoney();
                 ClickDistrict(12);
                 Assert.Single(host.buildCardList);
                 Assert.Single(host.actionCardList);
@@ -128,7 +132,7 @@ namespace GameDemo.Tests
             using (Peer bob = peers[1])
             {
                 ClickCard(3);
-                CommitMoney(TestGame.Field<object>(Step2, "buyLandOpeartingBoard"));
+                CommitMoney();
                 ClickDistrict(12);
                 Resolve();
                 // Ann supports district 12 from hers: 0.8 on top of its value 0.3 beats 0.5.
@@ -157,7 +161,7 @@ namespace GameDemo.Tests
                 Assert.Equal(DistrctColorType.MO_CannotLocate, TestGame.Field<DistrctColorType>(Step2, "mouseLandColorType"));
                 ClickCard(3);
                 ClickDistrict(0);
-                CommitMoney(TestGame.Field<object>(Step2, "buyLandOpeartingBoard"));
+                CommitMoney();
                 ClickDistrict(0);
                 Assert.Empty(host.buildCardList);
                 Assert.Empty(host.actionCardList);
