@@ -49,7 +49,7 @@ namespace GameDemo
         {
             try
             {
-                UdpClient udpClient = new UdpClient(1234);
+                using UdpClient udpClient = new UdpClient(1234);
                 IPEndPoint iep = new IPEndPoint(IPAddress.Any, 0);
                 byte[] resBuf = udpClient.Receive(ref iep);
                 int temp = ByteUtil.bytesToint32(resBuf);
@@ -110,6 +110,8 @@ namespace GameDemo
                 if (client != null)
                 {
                     client.Close();
+                    //关闭后换一个新的，单例之后还能再连接
+                    client = new TcpClient();
                 }
             }
             catch (Exception e)
@@ -149,9 +151,16 @@ namespace GameDemo
                 }
                 int len = ByteUtil.bytesToint32(lenbuf);
                 byte[] recdBuf = new byte[len];
-                if (client.Client.Receive(recdBuf) != len)
+                //包体可能分几次到达，收满len字节为止
+                int recvLen = 0;
+                while (recvLen < len)
                 {
-                    throw new ApplicationException("接收数据包内容有误");
+                    int recv = client.Client.Receive(recdBuf, recvLen, len - recvLen, SocketFlags.None);
+                    if (recv <= 0)
+                    {
+                        throw new ApplicationException("接收数据包内容有误");
+                    }
+                    recvLen += recv;
                 }
 
                 return recdBuf;

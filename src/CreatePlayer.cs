@@ -108,7 +108,7 @@ namespace GameDemo
                 {
                     if (myChar.CharaterType == characterType.Char)
                     {
-                        sfx.AddText(myChar.Chars.ToString());
+                        GlobalInfo.sfx.AddText(myChar.Chars.ToString());
                         showText += myChar.Chars.ToString();
                     }
                     else if(myChar.CharaterType == characterType.Enter)

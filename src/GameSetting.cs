@@ -35,7 +35,7 @@ namespace GameDemo
         public GameSetting(GraphicsDeviceManager graphics)
         {
 
-            // Own font instance so typed characters can be added to it as they arrive.
+            // Own, larger font instance for the title; the input is drawn with GlobalInfo.sfx.
             sfx= new Microsoft.Xna.Framework.SpriteFontX( "", 40, graphics);
             LoadContent();
             InitButtons();
@@ -118,8 +118,8 @@ namespace GameDemo
                 {
                     if (c.CharaterType == characterType.Char)
                     {
-                        // New glyphs are registered with the font before they are drawn.
-                        sfx.AddText(c.Chars.ToString());
+                        // New glyphs are registered with the font that draws the input.
+                        GlobalInfo.sfx.AddText(c.Chars.ToString());
                         showText += c.Chars.ToString();
                     }
                     else if (c.CharaterType == characterType.Enter)

@@ -160,7 +160,7 @@ namespace GameDemo
 
                     if (c.CharaterType == characterType.Char)
                     {
-                        sfx.AddText(c.Chars.ToString());
+                        GlobalInfo.sfx.AddText(c.Chars.ToString());
                         showText += c.Chars.ToString();
                     }
                     else if (c.CharaterType == characterType.Enter)

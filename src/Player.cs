@@ -51,6 +51,8 @@ namespace GameDemo
         public void setTexture(Texture2D texture)
         {
             this.texture = texture;
+            width = texture.Width;
+            height = texture.Height;
             // Requires a Player built with a texture; the parameterless constructor leaves
             // animation null.
             this.animation.Texture = this.texture;

@@ -574,6 +574,9 @@ namespace GameDemo
                     tradeStatusList[i, j] = TradeStatus.Ready;
             }
 
+            // The buttons follow the cleared statuses.
+            UpdateTradeButton();
+
             // Each trade round lasts 30 countdown units.
             timeCountDown.StartTiming(30);
         }
@@ -686,7 +689,8 @@ namespace GameDemo
 
         /// <summary>
         /// Button textures and row 0 statuses are recomputed from CanTrade, so any change of offers
-        /// on either side returns a pair to Ready when the offers no longer mirror.
+        /// on either side returns a pair to Ready when the offers no longer mirror. A confirmation
+        /// already sent (WaitForTrade) stands while they still mirror.
         /// </summary>
         void UpdateTradeButton()
         {
@@ -694,6 +698,8 @@ namespace GameDemo
             {
                 if (CanTrade(i))
                 {
+                    if (tradeStatusList[0, i] == TradeStatus.WaitForTrade)
+                        continue;
                     ((MyButton)buttonList[i-1]).Release_Texture = texture_trade;
                     ((MyButton)buttonList[i-1]).Press_Texture = texture_tradeP;
                     tradeStatusList[0, i] = TradeStatus.WaitForConfirm;

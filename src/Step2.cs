@@ -99,6 +99,8 @@ namespace GameDemo
                         else
                             mouseLandColorType = DistrctColorType.MO_CannotLocate;
                     }
+                    else
+                        mouseLandColorType = DistrctColorType.Ready;
                 }
         }
 

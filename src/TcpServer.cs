@@ -27,6 +27,8 @@ namespace GameDemo
         public object clientlock;
         private object sendlock;
         private bool bclose;
+        //客户端发的每条消息（交易、出牌、发牌）都是1024字节
+        private const int maxMessageLength = 1024;
         /******Singleton*******/
         public static TcpServer getInstance()
         {
@@ -82,7 +84,7 @@ namespace GameDemo
         public void udplisten()
         {
             IPEndPoint ep = new IPEndPoint(IPAddress.Parse("203.0.113.255"), 1234);
-            UdpClient uc = new UdpClient();
+            using UdpClient uc = new UdpClient();
             byte[] buffer = Utility.ByteUtil.int32Tobytes(1234);
 
             while (!bclose)
@@ -108,7 +110,8 @@ namespace GameDemo
                     isListening = false;
                     bclose = true;
                     listener.Stop();
-                    if (created)
+                    //大厅未满时已接入的客户端也要关闭；与转发线程的移除互斥
+                    lock (clientlock) lock (sendlock)
                     {
                         System.Collections.Hashtable clients = System.Collections.Hashtable.Synchronized(clientlist);
                         System.Collections.IDictionaryEnumerator enumerator = clients.GetEnumerator();
@@ -140,9 +143,10 @@ namespace GameDemo
                 {
                     if (listener.Pending())
                     {
+                        Socket serverSocket = null;
                         try
                         {
-                            Socket serverSocket = listener.AcceptSocket();
+                            serverSocket = listener.AcceptSocket();
                             //recv名字
                             byte[] bytes = new byte[100];
                             int recv = serverSocket.Receive(bytes);
@@ -170,7 +174,8 @@ namespace GameDemo
                         }
                         catch (Exception ex)
                         {
-
+                            if (serverSocket != null)
+                                serverSocket.Close();
                         }
                     }
                 }
@@ -180,6 +185,9 @@ namespace GameDemo
                 }
                 Thread.Sleep(100);
             }
+            //服务器在大厅满员前被关闭，比赛不开始
+            if (bclose)
+                return;
 
             Thread.Sleep(1000);
             //比赛开始
@@ -212,7 +220,8 @@ namespace GameDemo
                 //自己发的
                 byte[] send = new byte[name_byte.Length + 9];
                 //其他人发的
-                byte[] sendAll = new byte[100];
+                //名字最多96字节（收名字的缓冲区100字节减去4字节长度），每人最多8+96字节
+                byte[] sendAll = new byte[1 + clientlist.Count * (8 + 96)];
                 int len = 0;
 
                 send[0] = 0;
@@ -304,11 +313,15 @@ namespace GameDemo
         {
             System.Collections.Hashtable clients = System.Collections.Hashtable.Synchronized(clientlist);
             System.Collections.IDictionaryEnumerator enumerator = clients.GetEnumerator();
-            while (enumerator.MoveNext())
+            //已启动的转发线程可能移除断开的客户端，启动完之前先等着
+            lock (sendlock)
             {
-                Socket temp = (Socket)enumerator.Value;
-                Thread transferThd = new Thread(new ParameterizedThreadStart(TransferData));
-                transferThd.Start(temp);
+                while (enumerator.MoveNext())
+                {
+                    Socket temp = (Socket)enumerator.Value;
+                    Thread transferThd = new Thread(new ParameterizedThreadStart(TransferData));
+                    transferThd.Start(temp);
+                }
             }
         }
         private void TransferData(object obj)
@@ -319,11 +332,16 @@ namespace GameDemo
                 try
                 {
                     byte[] buffer_length = new byte[4];
-                    temp.Receive(buffer_length);
+                    //返回0表示客户端已断开
+                    if (temp.Receive(buffer_length) <= 0)
+                        break;
 
                     int length = Utility.ByteUtil.bytesToint32(buffer_length);
                     if (length < 0)
                         continue;
+                    //超长的包不缓存，断开该客户端
+                    if (length > maxMessageLength)
+                        break;
 
                     MemoryStream message = new MemoryStream();
                     message.Write(buffer_length, 0, 4);
@@ -362,8 +380,22 @@ namespace GameDemo
                 }
                 catch (Exception ex)
                 {
+                    break;
                 }
             }
+            //断开或出错的客户端移出列表并关闭
+            lock (sendlock)
+            {
+                foreach (System.Collections.DictionaryEntry entry in clientlist)
+                {
+                    if (entry.Value == temp)
+                    {
+                        clientlist.Remove(entry.Key);
+                        break;
+                    }
+                }
+            }
+            temp.Close();
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace GameDemo.Tests
@@ -136,6 +137,51 @@ namespace GameDemo.Tests
             }
         }
 
+        [Fact]
+        public void TheRelayDropsAPlayerThatLeavesOrSendsAnOverlongMessage()
+        {
+            TestGame.Reset();
+            TcpServer server = TcpServer.getInstance();
+            Assert.True(server.run());
+            using (Peer first = new Peer("A"))
+            using (Peer second = new Peer("B"))
+            using (Peer third = new Peer("C"))
+            {
+                foreach (Peer peer in new[] { first, second, third })
+                    peer.Receive((byte)LoginProtocol.sendFourPlayerMessage);
+
+                // The others get no empty messages from the one that left.
+                second.Dispose();
+                Assert.True(SpinWait.SpinUntil(() => server.clientlist.Count == 2, 2000));
+                Assert.True(first.IsQuiet());
+
+                // Every message the game sends is 1024 bytes; a longer one is not relayed.
+                first.Send(new byte[1025]);
+                Assert.True(SpinWait.SpinUntil(() => server.clientlist.Count == 1, 2000));
+                Assert.True(third.IsQuiet());
+                server.CloseServer();
+            }
+        }
+
+        [Fact]
+        public void SearchServerFindsTheBroadcastAgainOnASecondSearch()
+        {
+            CTcpClient searcher = new CTcpClient();
+            using (UdpClient server = new UdpClient())
+            {
+                for (int search = 0; search < 2; search++)
+                {
+                    Task<string> found = Task.Run(() => searcher.SearchServer());
+                    for (int tries = 0; !found.IsCompleted && tries < 100; tries++)
+                    {
+                        server.Send(BitConverter.GetBytes(1234), 4, "127.0.0.1", 1234);
+                        Thread.Sleep(50);
+                    }
+                    Assert.Equal("127.0.0.1", found.IsCompleted ? found.Result : "timed out");
+                }
+            }
+        }
+
         static byte[] DealPacket()
         {
             byte[] packet = new byte[79];
@@ -192,7 +238,12 @@ namespace GameDemo.Tests
                         Assert.All(GlobalInfo.playerList.Cast<Player>(), p => Assert.All(p.CardNum, n => Assert.Equal(0, n)));
                     }
 
-                    server.Send(Peer.Frame(DealPacket()));
+                    // A message that arrives in two pieces is read whole; the wait for the second
+                    // piece is longer than the game's 10 ms so that the test does not race it.
+                    TestGame.Field<TcpClient>(GlobalInfo.client, "client").ReceiveTimeout = 1000;
+                    byte[] deal = Peer.Frame(DealPacket());
+                    server.Send(deal, 0, 40, SocketFlags.None);
+                    Task.Delay(100).ContinueWith(t => server.Send(deal, 40, deal.Length - 40, SocketFlags.None));
                     TestGame.UpdateMainUntil(() => TestGame.Field<bool>(TestGame.Main, "bRecvAllPlayerInfo"), 0.25);
                     Assert.Equal(3, GlobalInfo.districts.Count(d => d.ownerID > 0));
                     Player bob = (Player)GlobalInfo.playerList[1];

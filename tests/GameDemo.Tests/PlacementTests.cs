@@ -166,6 +166,16 @@ namespace GameDemo.Tests
                 Assert.Empty(host.buildCardList);
                 Assert.Empty(host.actionCardList);
 
+                // A build card over an own district, then a click on the map between districts.
+                ClickCard(0);
+                TestGame.PointAt(GlobalInfo.districts[11].position + new Vector2(50, 25));
+                TestGame.UpdateMain();
+                TestGame.PointAt(new Vector2(450, 450));
+                TestGame.UpdateMain();
+                GlobalInfo.map.OnClick(GlobalInfo.map, null);
+                Assert.Empty(host.buildCardList);
+                Assert.Equal(1, host.CardNum[0]);
+
                 GlobalInfo.mouse.preRightState = MyMouseState.RightButtonPressed;
                 GlobalInfo.mouse.curRightState = MyMouseState.RightButtonReleased;
                 TestGame.UpdateMain();

@@ -83,6 +83,29 @@ namespace GameDemo.Tests
         }
 
         [Fact]
+        public void AConfirmationSentFirstStandsWhileTheThirdPlayerChangesOffers()
+        {
+            Peer[] peers = TestGame.Host();
+            using (Peer ann = peers[0])
+            using (Peer bob = peers[1])
+            {
+                Player host = GlobalInfo.player;
+                ann.Send(TradeMessage(-2, 2, 0, 1, 8, 1));
+                TestGame.UpdateMainUntil(() => Offer(1).nGiveCardCnt == 1, 0.1);
+                ClickTradeButton(1);
+                ClickTradeButton(1);
+                Assert.Equal("WaitForTrade", Status(0, 1));
+
+                bob.Send(TradeMessage(-3, 3, 2, 1, 5, 1));
+                TestGame.UpdateMainUntil(() => Offer(2).nGiveCardCnt == 1, 0.1);
+                Assert.Equal("WaitForTrade", Status(0, 1));
+                ann.Send(TradeMessage(1, 2, 0, 1, 8, 1));
+                TestGame.UpdateMainUntil(() => host.CardNum[8] == 0, 0.1);
+                Assert.Equal(2, host.CardNum[0]);
+            }
+        }
+
+        [Fact]
         public void ATradeBetweenTheOtherTwoMovesTheirCardsHereToo()
         {
             Peer[] peers = TestGame.Host();
