@@ -115,7 +115,7 @@ namespace GameDemo.Tests
         }
 
         [Fact]
-        public void ServerGivesIdsOneToThreeAndRelaysToTheOthersOnly()
+        public void ServerGivesIdsRelaysToTheOthersOnlyAndDropsAPlayerThatLeavesOrSendsTooMuch()
         {
             TestGame.Reset();
             TcpServer server = TcpServer.getInstance();
@@ -133,22 +133,6 @@ namespace GameDemo.Tests
                 Assert.Equal(new byte[] { 9, 8, 7 }, first.Receive());
                 Assert.Equal(new byte[] { 9, 8, 7 }, third.Receive());
                 Assert.True(second.IsQuiet());
-                server.CloseServer();
-            }
-        }
-
-        [Fact]
-        public void TheRelayDropsAPlayerThatLeavesOrSendsAnOverlongMessage()
-        {
-            TestGame.Reset();
-            TcpServer server = TcpServer.getInstance();
-            Assert.True(server.run());
-            using (Peer first = new Peer("A"))
-            using (Peer second = new Peer("B"))
-            using (Peer third = new Peer("C"))
-            {
-                foreach (Peer peer in new[] { first, second, third })
-                    peer.Receive((byte)LoginProtocol.sendFourPlayerMessage);
 
                 // The others get no empty messages from the one that left.
                 second.Dispose();
