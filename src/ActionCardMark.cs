@@ -9,7 +9,7 @@ namespace GameDemo
     class ActionCardMark
     {
         /// <summary>
-        /// Weights used by CoundResult; they sum to 1.0, so for example 2 money, 1 ecology and 0
+        /// Weights used by CountResult; they sum to 1.0, so for example 2 money, 1 ecology and 0
         /// energy cards give 2*0.5 + 1*0.3 = 1.3.
         /// </summary>
         public const float moneyRate = 0.5f;
@@ -18,13 +18,13 @@ namespace GameDemo
         public int moneyCardNum = 0;
         public int ecologyCardNum = 0;
         public int energyCardNum = 0;
-        public Card actionCardChoosen = null;
+        public Card actionCardChosen = null;
         public int LandID;
         public int sourceID;
         public float Result = 0.0f;
 
 
-        public void CoundResult()
+        public void CountResult()
         {
             // Result is only refreshed here, so it is stale after any card count changes until
             // this is called again.
@@ -54,8 +54,8 @@ namespace GameDemo
             temp = BitConverter.GetBytes(sourceID);
             Array.Copy(temp, 0, bytes, nPos, temp.Length);
             nPos += temp.Length;
-            // actionCardChoosen must be set before serializing, or this dereference fails.
-            temp = actionCardChoosen.GetBytes();
+            // actionCardChosen must be set before serializing, or this dereference fails.
+            temp = actionCardChosen.GetBytes();
             Array.Copy(temp, 0, bytes, nPos, temp.Length);
             nPos += temp.Length;
             return bytes;
@@ -78,12 +78,12 @@ namespace GameDemo
             sourceID = BitConverter.ToInt32(bytes, startIndex);
             startIndex += 4;
             // Result is not in the bytes, so a received mark works it out from its counts.
-            CoundResult();
+            CountResult();
             // A placeholder card is created only when none exists so the card bytes have a target;
             // its fields are then overwritten.
-            if (actionCardChoosen == null)
-                actionCardChoosen = new Card(GlobalInfo.texture_card[0], CardType.ACTION, 0);
-            actionCardChoosen.SetBytes(bytes, startIndex);
+            if (actionCardChosen == null)
+                actionCardChosen = new Card(GlobalInfo.texture_card[0], CardType.ACTION, 0);
+            actionCardChosen.SetBytes(bytes, startIndex);
         }
 
         public static int Length()

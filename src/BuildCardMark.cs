@@ -7,7 +7,7 @@ namespace GameDemo
     /// </summary>
     class BuildCardMark
     {
-        public Card buildCardChoosen = null;
+        public Card buildCardChosen = null;
         public int LandID;
 
         /// <summary>
@@ -18,7 +18,7 @@ namespace GameDemo
             byte[] bytes = new byte[Length()];
             byte[] temp = BitConverter.GetBytes(LandID);
             Array.Copy(temp, 0, bytes, 0, temp.Length);
-            temp = buildCardChoosen.GetBytes();
+            temp = buildCardChosen.GetBytes();
             Array.Copy(temp, 0, bytes, 4, temp.Length);
             return bytes;
         }
@@ -27,9 +27,9 @@ namespace GameDemo
         {
             LandID = BitConverter.ToInt32(bytes, startIndex);
             startIndex += 4;
-            if (buildCardChoosen == null)
-                buildCardChoosen = new Card(GlobalInfo.texture_card[0], CardType.ACTION, 0);
-            buildCardChoosen.SetBytes(bytes, startIndex);
+            if (buildCardChosen == null)
+                buildCardChosen = new Card(GlobalInfo.texture_card[0], CardType.ACTION, 0);
+            buildCardChosen.SetBytes(bytes, startIndex);
         }
 
         public static int Length()

@@ -57,7 +57,7 @@ namespace GameDemo
             Texture2D releaseButton = GlobalInfo.content.Load<Texture2D>("okButton");
             Texture2D pressButton = GlobalInfo.content.Load<Texture2D>("okButtonP");
             Button_OK = new MyButton(releaseButton, pressButton);
-            Button_OK.Scall = 0.5f;
+            Button_OK.Scale = 0.5f;
             Button_OK.position = new Vector2(position.X + 100, position.Y + 210);
             Button_OK.OnClick += this.OnClickOK;
 

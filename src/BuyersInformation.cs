@@ -17,7 +17,7 @@ namespace GameDemo
         /// <summary>
         /// Must be called after the counts change, since Result is not updated automatically.
         /// </summary>
-        public void CoundResult()
+        public void CountResult()
         {
             Result = moneyCardNum * moneyRate + ecologyCardNum * ecologyRate + energyCardNum * energyRate;
         }

@@ -84,10 +84,10 @@ namespace GameDemo
 
                 //进行名字的发送
                 byte[] buffer = ByteUtil.string2bytes(GlobalInfo.player.name);
-                    SendMessge(buffer);
+                    SendMessage(buffer);
 
                 //等待服务器返回id
-                byte[] recvBuf = ReceiveMessge();
+                byte[] recvBuf = ReceiveMessage();
                 GlobalInfo.player.id = ByteUtil.bytesToint32(recvBuf);
                 //设置10ms超时
                 client.ReceiveTimeout = 10;
@@ -140,7 +140,7 @@ namespace GameDemo
         /// 接收消息
         /// </summary>
         /// <returns></returns>
-        public byte[] ReceiveMessge()
+        public byte[] ReceiveMessage()
         {
             try
             {
@@ -175,7 +175,7 @@ namespace GameDemo
         /// 发送消息
         /// </summary>
         /// <returns></returns>
-        public bool SendMessge(byte[] buffer)
+        public bool SendMessage(byte[] buffer)
         {
             try
             {

@@ -22,7 +22,7 @@ namespace GameDemo
             set { buildCardAttribute = value; }
         }
         Animation animation;
-        AnimationPlayer spirite;
+        AnimationPlayer sprite;
 
         public int height;
         public int width;
@@ -67,9 +67,9 @@ namespace GameDemo
 
         public void Update(GameTime gameTime)
         {
-            // spirite is never assigned here, so a card built this way must have it set before
+            // sprite is never assigned here, so a card built this way must have it set before
             // Update.
-            spirite.PlayAnimation(animation);
+            sprite.PlayAnimation(animation);
         }
 
         public void setTexture(Texture2D texture)

@@ -9,7 +9,7 @@ namespace GameDemo
             set { bUsed = value; }
         }
         private characterType type;
-        public characterType CharaterType
+        public characterType CharacterType
         {
             get { return type; }
             set { type = value; }

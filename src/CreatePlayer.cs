@@ -106,12 +106,12 @@ namespace GameDemo
             {
                 if (!myChar.IsUsed)
                 {
-                    if (myChar.CharaterType == characterType.Char)
+                    if (myChar.CharacterType == characterType.Char)
                     {
                         GlobalInfo.sfx.AddText(myChar.Chars.ToString());
                         showText += myChar.Chars.ToString();
                     }
-                    else if(myChar.CharaterType == characterType.Enter)
+                    else if(myChar.CharacterType == characterType.Enter)
                     {
                         GlobalInfo.player.name = showText;
                         GlobalInfo.bCreatePlayer = true;
@@ -120,12 +120,12 @@ namespace GameDemo
                         else
                             GlobalInfo.boardType = 4;
                     }
-                    else if (myChar.CharaterType == characterType.Tab)
+                    else if (myChar.CharacterType == characterType.Tab)
                     {
                         showText += "    ";
 
                     }
-                    else if(myChar.CharaterType == characterType.BackSpace)
+                    else if(myChar.CharacterType == characterType.BackSpace)
                     {
                         showText = SubStringHelper.BackSpaceString(showText);
                     }

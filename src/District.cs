@@ -23,7 +23,7 @@ namespace GameDemo
         private AnimationPlayer sprite;  // 动画
 
         private int width, height;      //图片宽度、高度（方便判断鼠标是否在按钮内）
-        public ArrayList drawPositon; // 显示在界面中的位置
+        public ArrayList drawPosition; // 显示在界面中的位置
         public ArrayList isDrawed;   // 是否显示
         public District(Int32 landID,Int32 ownerID, Texture2D texture, Attribute attribute)
         {
@@ -31,7 +31,7 @@ namespace GameDemo
             this.ownerID = ownerID;
             this.texture = texture;
             this.attribute = attribute;
-            drawPositon = new ArrayList();
+            drawPosition = new ArrayList();
             isDrawed = new ArrayList();
             width = texture.Width;
             height = texture.Height;
@@ -40,7 +40,7 @@ namespace GameDemo
         }
 
         /// <summary>
-        /// Hands out the first unused draw slot and marks it used. drawPositon and isDrawed are
+        /// Hands out the first unused draw slot and marks it used. drawPosition and isDrawed are
         /// parallel lists that share indexes. Returns (-1,-1) once every slot is taken.
         /// </summary>
         public Vector2 getDrawPosition()
@@ -50,7 +50,7 @@ namespace GameDemo
                 if (!(Boolean)isDrawed[i])
                 {
                     isDrawed[i] = true;
-                    return (Vector2)drawPositon[i];
+                    return (Vector2)drawPosition[i];
                 }
             }
             return new Vector2(-1,-1);

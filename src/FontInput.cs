@@ -30,22 +30,22 @@ namespace GameDemo
                 if (!c.IsUsed)
                 {
 
-                    if (c.CharaterType == characterType.Char)
+                    if (c.CharacterType == characterType.Char)
                     {
                         sfx.AddText(c.Chars.ToString());
                         showText += c.Chars.ToString();
                     }
-                    else if (c.CharaterType == characterType.Enter)
+                    else if (c.CharacterType == characterType.Enter)
                     {
                         GlobalInfo.player.name = showText;
                         GlobalInfo.bCreatePlayer = true;
 
                     }
-                    else if (c.CharaterType == characterType.Tab)
+                    else if (c.CharacterType == characterType.Tab)
                     {
                         showText += "    ";
                     }
-                    else if (c.CharaterType == characterType.BackSpace)
+                    else if (c.CharacterType == characterType.BackSpace)
                     {
                         showText = SubStringHelper.BackSpaceString(showText);
                     }

@@ -116,23 +116,23 @@ namespace GameDemo
             {
                 if (!c.IsUsed)
                 {
-                    if (c.CharaterType == characterType.Char)
+                    if (c.CharacterType == characterType.Char)
                     {
                         // New glyphs are registered with the font that draws the input.
                         GlobalInfo.sfx.AddText(c.Chars.ToString());
                         showText += c.Chars.ToString();
                     }
-                    else if (c.CharaterType == characterType.Enter)
+                    else if (c.CharacterType == characterType.Enter)
                     {
                         GlobalInfo.player.name = showText;
                         GlobalInfo.boardType = 0;
                         GlobalInfo.bCreatePlayer = true;
                     }
-                    else if (c.CharaterType == characterType.Tab)
+                    else if (c.CharacterType == characterType.Tab)
                     {
                         showText += "    ";
                     }
-                    else if (c.CharaterType == characterType.BackSpace)
+                    else if (c.CharacterType == characterType.BackSpace)
                     {
                         showText = SubStringHelper.BackSpaceString(showText);
                     }

@@ -116,7 +116,7 @@ namespace GameDemo
             {
                 for (int k = 0; k < 8; k++)
                 {
-                    district.drawPositon.Add(district.position + new Vector2(2 + 11 * k, 10));
+                    district.drawPosition.Add(district.position + new Vector2(2 + 11 * k, 10));
                     district.isDrawed.Add(false);
                 }
             }

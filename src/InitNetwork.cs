@@ -158,24 +158,24 @@ namespace GameDemo
                 if (!c.IsUsed)
                 {
 
-                    if (c.CharaterType == characterType.Char)
+                    if (c.CharacterType == characterType.Char)
                     {
                         GlobalInfo.sfx.AddText(c.Chars.ToString());
                         showText += c.Chars.ToString();
                     }
-                    else if (c.CharaterType == characterType.Enter)
+                    else if (c.CharacterType == characterType.Enter)
                     {
                         // Enter connects with whatever has been typed, the same as OK. The text is
                         // not checked here.
                         serverip=showText;
                         ConnectServer();
                     }
-                    else if (c.CharaterType == characterType.Tab)
+                    else if (c.CharacterType == characterType.Tab)
                     {
                         // Tab inserts four spaces into the address text.
                         showText += "    ";
                     }
-                    else if (c.CharaterType == characterType.BackSpace)
+                    else if (c.CharacterType == characterType.BackSpace)
                     {
                         showText = SubStringHelper.BackSpaceString(showText);
                     }

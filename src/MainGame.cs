@@ -81,7 +81,7 @@ namespace GameDemo
         void RecvData()
         {
             // 读取服务器传来的玩家卡牌及初始地块信息
-            byte[] recvBuff = GlobalInfo.client.ReceiveMessge();
+            byte[] recvBuff = GlobalInfo.client.ReceiveMessage();
             if (recvBuff == null || recvBuff.Length == 0)
                 return;
             int sPos = 0;
@@ -166,7 +166,7 @@ namespace GameDemo
         /// </summary>
         private void ReceivePlayerMessage()
         {
-            byte[] recvBuff = GlobalInfo.client.ReceiveMessge();
+            byte[] recvBuff = GlobalInfo.client.ReceiveMessage();
             if (recvBuff == null || recvBuff.Length == 0)
                 return;
             int sPos = 0;

@@ -42,20 +42,20 @@ namespace GameDemo
             }
         }
 
-        float scall = 1;
+        float scale = 1;
         /// <summary>
         /// 缩放比
         /// </summary>
-        public float Scall
+        public float Scale
         {
-            get { return this.scall; }
+            get { return this.scale; }
             set 
             {
-                this.scall = value;
+                this.scale = value;
                 // The hit box follows the release texture's size times the scale. For example,
                 // 200x80 at 0.5 gives 100x40.
-                this.size.X = release_texture.Width * this.scall;
-                this.size.Y = release_texture.Height * this.scall;
+                this.size.X = release_texture.Width * this.scale;
+                this.size.Y = release_texture.Height * this.scale;
 
             }
         }
@@ -111,7 +111,7 @@ namespace GameDemo
         public void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
             if(!bHide && texture != null)
-                spriteBatch.Draw(texture, this.position, new Rectangle(0, 0, this.texture.Width, this.texture.Height), Color.White, 0, new Vector2(0, 0), this.scall, 0, 0);
+                spriteBatch.Draw(texture, this.position, new Rectangle(0, 0, this.texture.Width, this.texture.Height), Color.White, 0, new Vector2(0, 0), this.scale, 0, 0);
         }
         public void Update(GameTime gameTime)
         {

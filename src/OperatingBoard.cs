@@ -203,7 +203,7 @@ namespace GameDemo
             spriteBatch.DrawString(font, player1.ecology.ToString(), new Vector2(70, 138), Color.Black);
             spriteBatch.DrawString(font, player1.economy.ToString(), new Vector2(70, 159), Color.Black);
             spriteBatch.DrawString(font, player1.energy.ToString(), new Vector2(70, 180), Color.Black);
-            spriteBatch.DrawString(font, player1.scoll.ToString(), new Vector2(70, 201), Color.Black);
+            spriteBatch.DrawString(font, player1.score.ToString(), new Vector2(70, 201), Color.Black);
 
 
 
@@ -212,14 +212,14 @@ namespace GameDemo
             spriteBatch.DrawString(font, player2.ecology.ToString() , new Vector2(876, 138), Color.Black);
             spriteBatch.DrawString(font, player2.economy.ToString(), new Vector2(876, 159), Color.Black);
             spriteBatch.DrawString(font, player2.energy.ToString(), new Vector2(876, 180), Color.Black);
-            spriteBatch.DrawString(font, player2.scoll.ToString() , new Vector2(876, 201), Color.Black);
+            spriteBatch.DrawString(font, player2.score.ToString() , new Vector2(876, 201), Color.Black);
 
             spriteBatch.Draw(texture, new Rectangle(720, 590, 135, 110), GlobalInfo.userColor[0]);    //玩家0 对应右下角
             spriteBatch.DrawString(font, GlobalInfo.player.ownLandNum.ToString(), new Vector2(787, 592), Color.Black);
             spriteBatch.DrawString(font, GlobalInfo.player.ecology.ToString(), new Vector2(787, 613), Color.Black);
             spriteBatch.DrawString(font, GlobalInfo.player.economy.ToString(), new Vector2(787, 634), Color.Black);
             spriteBatch.DrawString(font, GlobalInfo.player.energy.ToString(), new Vector2(787, 655), Color.Black);
-            spriteBatch.DrawString(font, GlobalInfo.player.scoll.ToString(), new Vector2(787, 676), Color.Black);
+            spriteBatch.DrawString(font, GlobalInfo.player.score.ToString(), new Vector2(787, 676), Color.Black);
 
         }
     }

@@ -29,7 +29,7 @@ namespace GameDemo
         public float ecology = 0.0f;
         public float economy = 0.0f;
         public float energy = 0.0f;
-        public float scoll = 0.0f;
+        public float score = 0.0f;
         public Player()
         {
         }
@@ -95,7 +95,7 @@ namespace GameDemo
             ecology += GlobalInfo.districts[landID].attribute.Ecology;
             economy += GlobalInfo.districts[landID].attribute.Economy;
             energy += GlobalInfo.districts[landID].attribute.Energy;
-            scoll += GlobalInfo.districts[landID].totalValue;
+            score += GlobalInfo.districts[landID].totalValue;
         }
 
         public void DeleteDistrict(int landID)
@@ -109,7 +109,7 @@ namespace GameDemo
                     ecology -= GlobalInfo.districts[landID].attribute.Ecology;
                     economy -= GlobalInfo.districts[landID].attribute.Economy;
                     energy -= GlobalInfo.districts[landID].attribute.Energy;
-                    scoll -= GlobalInfo.districts[landID].totalValue;
+                    score -= GlobalInfo.districts[landID].totalValue;
                     return;
                 }
         }
@@ -123,13 +123,13 @@ namespace GameDemo
             ecology = 0.0f;
             economy = 0.0f;
             energy = 0.0f;
-            scoll = 0.0f;
+            score = 0.0f;
             foreach (int item in this.ownLandIDArray)
             {
                 ecology += GlobalInfo.districts[item].attribute.Ecology;
                 economy += GlobalInfo.districts[item].attribute.Economy;
                 energy += GlobalInfo.districts[item].attribute.Energy;
-                scoll += GlobalInfo.districts[item].totalValue;
+                score += GlobalInfo.districts[item].totalValue;
             }
         }
     }

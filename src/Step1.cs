@@ -117,7 +117,7 @@ namespace GameDemo
                 card = new MyButton(texture_littlecard[i], null);
                 card.position = new Vector2(80+i * width, 500);
                 card.OnClick += new EventHandler(OnClickCard);
-                card.Scall = 0.8f;
+                card.Scale = 0.8f;
                 cardList.Add(card);
             }
             for (int i = 0; i < nCardType; i++)   //种地数量名片位置初始化
@@ -125,7 +125,7 @@ namespace GameDemo
                 card = new MyButton(texture_littlecard[i], null);
                 card.position = new Vector2(460 + i * width, 500);
                 card.OnClick += new EventHandler(OnClickCard);
-                card.Scall = 0.8f;
+                card.Scale = 0.8f;
                 cardList.Add(card);
             }
             // Textures here are placeholders. DrawTradeCard swaps in the real card texture and
@@ -461,7 +461,7 @@ namespace GameDemo
             bytes = ((TradeInfo)tradeInfoList[0]).GetBytes();
             Array.Copy(bytes, 0, sendbuf, index, bytes.Length);
             index += bytes.Length;
-            GlobalInfo.client.SendMessge(sendbuf);
+            GlobalInfo.client.SendMessage(sendbuf);
         }
 
         /// <summary>
@@ -470,7 +470,7 @@ namespace GameDemo
         /// <returns>接收到的信息方</returns>
         int RecvTradeInfo()
         {
-            byte[] recvbuf = GlobalInfo.client.ReceiveMessge();
+            byte[] recvbuf = GlobalInfo.client.ReceiveMessage();
             if (recvbuf == null)
                 return 0;
             int type;

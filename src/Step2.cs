@@ -32,7 +32,7 @@ namespace GameDemo
         private readonly Player myself = GlobalInfo.player;
         private readonly Texture2D[] texture_card = GlobalInfo.texture_card;
 
-        private BuyLandOperatingBoard buyLandOpeartingBoard;
+        private BuyLandOperatingBoard buyLandOperatingBoard;
         private SupportOperatingBoard supportOperatingBoard;
         private TransferOperatingBoard transferOperatingBoard;
 
@@ -48,7 +48,7 @@ namespace GameDemo
             step2State = Step2State.Idle;
             timing = new CountDown(gameFlow, new Vector2(400, 6));
 
-            buyLandOpeartingBoard = new BuyLandOperatingBoard(this);
+            buyLandOperatingBoard = new BuyLandOperatingBoard(this);
             supportOperatingBoard  = new SupportOperatingBoard(this);
             transferOperatingBoard = new TransferOperatingBoard(this);
         }
@@ -76,14 +76,14 @@ namespace GameDemo
                 step2State = Step2State.Idle;
 
                 nPressCardType = -1;
-                buyLandOpeartingBoard.IsEnd = true;
+                buyLandOperatingBoard.IsEnd = true;
                 supportOperatingBoard.IsEnd = true;
                 transferOperatingBoard.IsEnd = true;
             }
 
 
-                if (!buyLandOpeartingBoard.IsEnd)
-                    buyLandOpeartingBoard.Update(gameTime);
+                if (!buyLandOperatingBoard.IsEnd)
+                    buyLandOperatingBoard.Update(gameTime);
                 else if (!supportOperatingBoard.IsEnd)
                     supportOperatingBoard.Update(gameTime);
                 else if (!transferOperatingBoard.IsEnd)
@@ -113,8 +113,8 @@ namespace GameDemo
             }
             else
             {
-                if (!buyLandOpeartingBoard.IsEnd)
-                    buyLandOpeartingBoard.Draw(gameTime, spriteBatch);
+                if (!buyLandOperatingBoard.IsEnd)
+                    buyLandOperatingBoard.Draw(gameTime, spriteBatch);
                 else if (!supportOperatingBoard.IsEnd)
                     supportOperatingBoard.Draw(gameTime, spriteBatch);
                 else if (!transferOperatingBoard.IsEnd)
@@ -173,7 +173,7 @@ namespace GameDemo
 
                 if (nPressCardType == 3)
                 {
-                    buyLandOpeartingBoard.IsEnd = false;
+                    buyLandOperatingBoard.IsEnd = false;
                 }
                 else if (nPressCardType == 4)
                 {
@@ -189,7 +189,7 @@ namespace GameDemo
         private void OnClickMap(object obj, EventArgs e)
         {
 
-            if(nPressCardType ==3&& !buyLandOpeartingBoard.IsEnd)
+            if(nPressCardType ==3&& !buyLandOperatingBoard.IsEnd)
                 return;
             else if(nPressCardType ==4 )
             {
@@ -221,12 +221,12 @@ namespace GameDemo
             if (step2State == Step2State.BuildCardChosen) //是建设牌
             {
                 BuildCardMark thisMark = new BuildCardMark();
-                thisMark.buildCardChoosen = new Card(GlobalInfo.texture_minicard[nPressCardType],
+                thisMark.buildCardChosen = new Card(GlobalInfo.texture_minicard[nPressCardType],
                                                     (CardType)(byte)nPressCardType, nPressCardType);
 
                 thisMark.LandID = nMouseLandID;
                 District district = GlobalInfo.districts[nMouseLandID];
-                thisMark.buildCardChoosen.position = district.getDrawPosition();
+                thisMark.buildCardChosen.position = district.getDrawPosition();
                 myself.buildCardList.Add(thisMark);
 
                 step2State = Step2State.Idle;
@@ -235,41 +235,41 @@ namespace GameDemo
             else if (step2State == Step2State.ActionCardChosen) //在地图上放置动作卡
             {
                 ActionCardMark thisMark = new ActionCardMark();
-                thisMark.actionCardChoosen = new Card(GlobalInfo.texture_minicard[nPressCardType],
+                thisMark.actionCardChosen = new Card(GlobalInfo.texture_minicard[nPressCardType],
                                                     (CardType)(byte)nPressCardType,nPressCardType);
 
                 thisMark.LandID = nMouseLandID;
                 District district = GlobalInfo.districts[nMouseLandID];
-                thisMark.actionCardChoosen.position = district.getDrawPosition();
+                thisMark.actionCardChosen.position = district.getDrawPosition();
 
-                if(thisMark.actionCardChoosen.cardType == CardType.BuyLandCard)
+                if(thisMark.actionCardChosen.cardType == CardType.BuyLandCard)
                 {
-                    int[] costCard = buyLandOpeartingBoard.GetUsedCard();
+                    int[] costCard = buyLandOperatingBoard.GetUsedCard();
                     thisMark.moneyCardNum = costCard[0];
                     thisMark.ecologyCardNum = costCard[1];
                     thisMark.energyCardNum = costCard[2];
-                    thisMark.CoundResult();
+                    thisMark.CountResult();
 
                     int num = GlobalInfo.buildCardNum + GlobalInfo.actionCardNum;
                     for (int i = 0; i < costCard.Length; i++)
                         myself.CardNum[i + num] -= costCard[i];
                 }
-                else if (thisMark.actionCardChoosen.cardType == CardType.SupportCard)
+                else if (thisMark.actionCardChosen.cardType == CardType.SupportCard)
                 {
                     thisMark.sourceID = supportOperatingBoard.SourceLandID;
                     thisMark.moneyCardNum = GlobalInfo.districts[thisMark.sourceID].attribute.Economy;
                     thisMark.ecologyCardNum = GlobalInfo.districts[thisMark.sourceID].attribute.Ecology;
                     thisMark.energyCardNum = GlobalInfo.districts[thisMark.sourceID].attribute.Energy;
-                    thisMark.CoundResult();
+                    thisMark.CountResult();
                 }
-                else if (thisMark.actionCardChoosen.cardType == CardType.ResourceTransferCard)
+                else if (thisMark.actionCardChosen.cardType == CardType.ResourceTransferCard)
                 {
                     thisMark.sourceID = transferOperatingBoard.SourceLandID;
                     int[] costCard = transferOperatingBoard.GetUsedCard();
                     thisMark.moneyCardNum = costCard[0];
                     thisMark.ecologyCardNum = costCard[1];
                     thisMark.energyCardNum = costCard[2];
-                    thisMark.CoundResult();
+                    thisMark.CountResult();
                 }
 
                 myself.actionCardList.Add(thisMark);
@@ -346,7 +346,7 @@ namespace GameDemo
             step2State = Step2State.Idle;
             nMouseLandID = -1;
 
-            buyLandOpeartingBoard.IsEnd = true;
+            buyLandOperatingBoard.IsEnd = true;
             supportOperatingBoard.IsEnd = true;
             transferOperatingBoard.IsEnd = true;
 
@@ -371,11 +371,11 @@ namespace GameDemo
 
             foreach (BuildCardMark mark in myself.buildCardList)
             {
-                mark.buildCardChoosen.Draw(gameTime, spriteBatch);
+                mark.buildCardChosen.Draw(gameTime, spriteBatch);
             }
             foreach (ActionCardMark mark in myself.actionCardList)
             {
-                mark.actionCardChoosen.Draw(gameTime, spriteBatch);
+                mark.actionCardChosen.Draw(gameTime, spriteBatch);
             }
 
         }

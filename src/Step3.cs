@@ -86,11 +86,11 @@ namespace GameDemo
                 }
                 foreach (ActionCardMark actionCardMark in player.actionCardList)
                 {
-                    actionCardMark.actionCardChoosen.Draw(gameTime, spriteBatch);
+                    actionCardMark.actionCardChosen.Draw(gameTime, spriteBatch);
                 }
                 foreach (BuildCardMark buildCardMark in player.buildCardList)
                 {
-                    buildCardMark.buildCardChoosen.Draw(gameTime, spriteBatch);
+                    buildCardMark.buildCardChosen.Draw(gameTime, spriteBatch);
                 }
             }
         }
@@ -113,7 +113,7 @@ namespace GameDemo
                 Player player = (Player)GlobalInfo.playerList[i];
                 foreach (ActionCardMark actionCardMark in player.actionCardList)
                 {
-                    if (actionCardMark.actionCardChoosen.cardType == CardType.BuyLandCard)  //拍地
+                    if (actionCardMark.actionCardChosen.cardType == CardType.BuyLandCard)  //拍地
                     {
                         if (actionCardMark.Result > competeInf.bestBuyers[actionCardMark.LandID].Result) //找出自己地区最佳买主
                         {
@@ -121,11 +121,11 @@ namespace GameDemo
                             competeInf.bestBuyers[actionCardMark.LandID].BuyerID = player.id;
                         }
                     }
-                    else if (actionCardMark.actionCardChoosen.cardType == CardType.SupportCard) //支援牌
+                    else if (actionCardMark.actionCardChosen.cardType == CardType.SupportCard) //支援牌
                     {
                         competeInf.supportResults[actionCardMark.LandID] += actionCardMark.Result; //结果加上支援牌的分
                     }
-                    else if (actionCardMark.actionCardChoosen.cardType == CardType.ResourceTransferCard) //资源调度牌
+                    else if (actionCardMark.actionCardChosen.cardType == CardType.ResourceTransferCard) //资源调度牌
                     {
                         GlobalInfo.districts[actionCardMark.sourceID].attribute.Economy -= actionCardMark.moneyCardNum;
                         GlobalInfo.districts[actionCardMark.sourceID].attribute.Ecology -= actionCardMark.ecologyCardNum;
@@ -226,11 +226,11 @@ namespace GameDemo
             }
             #endregion
 
-            GlobalInfo.client.SendMessge(buffer);
+            GlobalInfo.client.SendMessage(buffer);
         }
        private void RecvCardMark()
         {
-            byte[] recvBuffer = GlobalInfo.client.ReceiveMessge();
+            byte[] recvBuffer = GlobalInfo.client.ReceiveMessage();
 
             if (recvBuffer == null)
                 return;
@@ -292,8 +292,8 @@ namespace GameDemo
                     {
                         player.actionCardList.Add(actionCardMark);
 
-                        player.CardNum[(int)actionCardMark.actionCardChoosen.cardType]--; //　减去行动卡
-                        if (actionCardMark.actionCardChoosen.cardType == CardType.BuyLandCard)
+                        player.CardNum[(int)actionCardMark.actionCardChosen.cardType]--; //　减去行动卡
+                        if (actionCardMark.actionCardChosen.cardType == CardType.BuyLandCard)
                         {
                             int firstHerry=GlobalInfo.buildCardNum+GlobalInfo.actionCardNum;
                             player.CardNum[firstHerry] -= actionCardMark.moneyCardNum;
@@ -306,7 +306,7 @@ namespace GameDemo
                     foreach (BuildCardMark buildCardMark in buildCardMarks)
                     {
                         player.buildCardList.Add(buildCardMark);
-                        player.CardNum[(int)buildCardMark.buildCardChoosen.cardType]--;
+                        player.CardNum[(int)buildCardMark.buildCardChosen.cardType]--;
                     }
 
                     bRecvCardMark[index] = true;
@@ -339,16 +339,16 @@ namespace GameDemo
 
         private static bool IsValidActionCardMark(ActionCardMark mark)
         {
-            if (mark.actionCardChoosen == null || !IsCardType(mark.actionCardChoosen.cardType) || !IsLandID(mark.LandID))
+            if (mark.actionCardChosen == null || !IsCardType(mark.actionCardChosen.cardType) || !IsLandID(mark.LandID))
                 return false;
-            if (mark.actionCardChoosen.cardType == CardType.ResourceTransferCard && !IsLandID(mark.sourceID))
+            if (mark.actionCardChosen.cardType == CardType.ResourceTransferCard && !IsLandID(mark.sourceID))
                 return false;
             return true;
         }
 
         private static bool IsValidBuildCardMark(BuildCardMark mark)
         {
-            return mark.buildCardChoosen != null && IsCardType(mark.buildCardChoosen.cardType) && IsLandID(mark.LandID);
+            return mark.buildCardChosen != null && IsCardType(mark.buildCardChosen.cardType) && IsLandID(mark.LandID);
         }
 
         ////////////////////////////
@@ -360,26 +360,26 @@ namespace GameDemo
                 if(player.buildCardList.Count>0)
                 {
                     BuildCardMark buildCardMark=(BuildCardMark)player.buildCardList[0];
-                    ModifyDistrictData(buildCardMark.LandID,buildCardMark.buildCardChoosen);
+                    ModifyDistrictData(buildCardMark.LandID,buildCardMark.buildCardChosen);
                     player.UpdateData();
 
                     Card mapCard = null;
 
-                    switch (buildCardMark.buildCardChoosen.cardType)
+                    switch (buildCardMark.buildCardChosen.cardType)
                     {
                         case CardType.ForestCard:
                             mapCard = new Card(GlobalInfo.texture_bcardResult[0], (CardType)(byte)GlobalInfo.buildCardMarkType.FORESTCARD, 0);
-                            mapCard.position = buildCardMark.buildCardChoosen.position;
+                            mapCard.position = buildCardMark.buildCardChosen.position;
                             break;
                         case CardType.ManufacturingCard:
                             mapCard = new Card(GlobalInfo.texture_bcardResult[1], (CardType)(byte)GlobalInfo.buildCardMarkType.MANUFACTURINGCARD, 1);
 
-                            mapCard.position = buildCardMark.buildCardChoosen.position;
+                            mapCard.position = buildCardMark.buildCardChosen.position;
                             break;
                         case CardType.PowerStationCard:
                             mapCard = new Card(GlobalInfo.texture_bcardResult[2], (CardType)(byte)GlobalInfo.buildCardMarkType.POWERSTATIONCARD, 2);
 
-                            mapCard.position = buildCardMark.buildCardChoosen.position;
+                            mapCard.position = buildCardMark.buildCardChosen.position;
                             break;
                     }
 

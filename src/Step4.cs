@@ -18,7 +18,7 @@ namespace GameDemo
         DistributeCard distributeCard;
         Texture2D endTexture;
         SpriteFont font;
-        int winerNum;
+        int winnerIndex;
         string winStringShow;
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace GameDemo
         Vector2 position = new Vector2(30, 50);
         public Step4(GameFlow gameFlow)
         {
-            winerNum = -1;
+            winnerIndex = -1;
             font = GlobalInfo.content.Load<SpriteFont>("SpriteFont1");
             endTexture = GlobalInfo.content.Load<Texture2D>("gameEnd");
             this.gameFlow = gameFlow;
@@ -64,7 +64,7 @@ namespace GameDemo
         {
             // Checked before dealing so a finished board stops the cycle.
             isGameEnd();
-            if (winerNum == -1)
+            if (winnerIndex == -1)
             {
                 if (!bRecvData)
                 {
@@ -99,7 +99,7 @@ namespace GameDemo
         void RecvDistributeCardInfo()
         {
             // Returns at once when no message is waiting; polled again next frame.
-            byte[] message = GlobalInfo.client.ReceiveMessge();
+            byte[] message = GlobalInfo.client.ReceiveMessage();
             if (message == null)
                 return;
             int start = 0;
@@ -114,7 +114,7 @@ namespace GameDemo
 
         void isGameEnd() 
         {
-            if (winerNum < 0) 
+            if (winnerIndex < 0) 
             {
                 int maxOwnLandNum = 0;
                 // All 13 districts must have an owner before a winner is chosen.
@@ -127,14 +127,14 @@ namespace GameDemo
                 {
                     Player tempPlayer= (Player)GlobalInfo.playerList[i];
                     // Strictly greater keeps the earliest player on a tie; if every player owns 0
-                    // land winerNum stays -1 and the index throws.
+                    // land winnerIndex stays -1 and the index throws.
                     if (tempPlayer.ownLandNum>maxOwnLandNum)
                     {
                         maxOwnLandNum = tempPlayer.ownLandNum;
-                        winerNum = i;
+                        winnerIndex = i;
                     }
                 }
-                winStringShow = ((Player)GlobalInfo.playerList[winerNum]).name + " win!";
+                winStringShow = ((Player)GlobalInfo.playerList[winnerIndex]).name + " win!";
             }
         }
         void EndDraw(GameTime gameTime, SpriteBatch spriteBatch)
@@ -143,7 +143,7 @@ namespace GameDemo
         }
         void Start()
         {
-            this.winerNum = -1;
+            this.winnerIndex = -1;
             this.bRecvData = false;
             // Only the host deals; other clients wait to receive the deal.
             if (GlobalInfo.server != null)
@@ -180,7 +180,7 @@ namespace GameDemo
                     index += tempBytes.Length;
                 }
             }
-            GlobalInfo.client.SendMessge(bytes);
+            GlobalInfo.client.SendMessage(bytes);
             // The host applies its own deal directly instead of waiting for the message.
             bRecvData = true;
             distributeCard.IsEnd = false;

@@ -10,7 +10,7 @@ namespace GameDemo
     {
         public static TcpServer instance;
         private int serverNumber = 0;
-        public int ServerNunber
+        public int ServerNumber
         {
             get { return serverNumber; }
             set { serverNumber = value; }
@@ -240,7 +240,7 @@ namespace GameDemo
                 while (enumerator.MoveNext())
                 {
                     Socket temp = (Socket)enumerator.Value;
-                    SendMessge(send, temp);
+                    SendMessage(send, temp);
 
                     //组装玩家信息给自己
                     Array.Copy(Utility.ByteUtil.int32Tobytes((int)enumerator.Key), 0, sendAll, nIndex, 4);
@@ -255,7 +255,7 @@ namespace GameDemo
 
                 byte[] sendOut = new byte[nIndex];
                 Array.Copy(sendAll, 0, sendOut, 0, nIndex);
-                SendMessge(sendOut, client);
+                SendMessage(sendOut, client);
 
             }
             catch (Exception ex)
@@ -284,7 +284,7 @@ namespace GameDemo
                     Socket temp = (Socket)enumerator.Value;
                     try
                     {
-                        SendMessge(send_hall, temp);
+                        SendMessage(send_hall, temp);
                     }
                     catch (Exception ex)
                     {
@@ -293,14 +293,14 @@ namespace GameDemo
             }
 
         }
-        public bool SendMessge(byte[] buffer, Socket socket)
+        public bool SendMessage(byte[] buffer, Socket socket)
         {
             try
             {
-                int lenth = buffer.Length;
-                byte[] fullBuffer = new byte[4 + lenth];
-                Array.Copy(Utility.ByteUtil.int32Tobytes(lenth), 0, fullBuffer, 0, 4);
-                Array.Copy(buffer, 0, fullBuffer, 4, lenth);
+                int length = buffer.Length;
+                byte[] fullBuffer = new byte[4 + length];
+                Array.Copy(Utility.ByteUtil.int32Tobytes(length), 0, fullBuffer, 0, 4);
+                Array.Copy(buffer, 0, fullBuffer, 4, length);
                 socket.Send(fullBuffer);
                 return true;
             }

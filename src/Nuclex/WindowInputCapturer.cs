@@ -30,10 +30,10 @@ namespace Nuclex
                 case characterType.BackSpace:
                 case characterType.Tab:
                 case characterType.Esc:
-                    c.CharaterType = (characterType)e.Character;
+                    c.CharacterType = (characterType)e.Character;
                     break;
                 default:
-                    c.CharaterType = characterType.Char;
+                    c.CharacterType = characterType.Char;
                     break;
             }
             myCharacters.Add(c);

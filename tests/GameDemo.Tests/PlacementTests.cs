@@ -45,7 +45,7 @@ namespace GameDemo.Tests
         /// </summary>
         static void CommitMoney()
         {
-            object board = TestGame.Field<object>(Step2, "buyLandOpeartingBoard");
+            object board = TestGame.Field<object>(Step2, "buyLandOperatingBoard");
             ClickBoardButton(board, "ownCardButtonList", 0);
             TestGame.Click(board, "Button_OK");
             TestGame.UpdateMain(0.3);
@@ -69,12 +69,12 @@ namespace GameDemo.Tests
         static ActionCardMark Action(CardType type, int landID, int sourceID, int money, int ecology)
         {
             ActionCardMark mark = new ActionCardMark();
-            mark.actionCardChoosen = new Card(GlobalInfo.texture_minicard[(int)type], type, (int)type);
+            mark.actionCardChosen = new Card(GlobalInfo.texture_minicard[(int)type], type, (int)type);
             mark.LandID = landID;
             mark.sourceID = sourceID;
             mark.moneyCardNum = money;
             mark.ecologyCardNum = ecology;
-            mark.CoundResult();
+            mark.CountResult();
             return mark;
         }
 
@@ -199,21 +199,21 @@ namespace GameDemo.Tests
             TestGame.Reset();
             ActionCardMark action = Action(CardType.ResourceTransferCard, 9, 5, 2, 1);
             action.energyCardNum = 3;
-            action.actionCardChoosen.position = new Vector2(12, 34);
+            action.actionCardChosen.position = new Vector2(12, 34);
             ActionCardMark actionCopy = new ActionCardMark();
             actionCopy.SetBytes(action.GetBytes(), 0);
             Assert.Equal(new[] { 2, 1, 3, 9, 5 }, new[] { actionCopy.moneyCardNum, actionCopy.ecologyCardNum, actionCopy.energyCardNum, actionCopy.LandID, actionCopy.sourceID });
-            Assert.Equal(CardType.ResourceTransferCard, actionCopy.actionCardChoosen.cardType);
-            Assert.Equal(new Vector2(12, 34), actionCopy.actionCardChoosen.position);
+            Assert.Equal(CardType.ResourceTransferCard, actionCopy.actionCardChosen.cardType);
+            Assert.Equal(new Vector2(12, 34), actionCopy.actionCardChosen.position);
 
             BuildCardMark build = new BuildCardMark();
-            build.buildCardChoosen = new Card(GlobalInfo.texture_minicard[2], CardType.PowerStationCard, 2);
+            build.buildCardChosen = new Card(GlobalInfo.texture_minicard[2], CardType.PowerStationCard, 2);
             build.LandID = 7;
             BuildCardMark buildCopy = new BuildCardMark();
             buildCopy.SetBytes(build.GetBytes(), 0);
             Assert.Equal(7, buildCopy.LandID);
-            Assert.Equal(CardType.PowerStationCard, buildCopy.buildCardChoosen.cardType);
-            Assert.Equal(3, buildCopy.buildCardChoosen.BuildCardAttribute.Energy);
+            Assert.Equal(CardType.PowerStationCard, buildCopy.buildCardChosen.cardType);
+            Assert.Equal(3, buildCopy.buildCardChosen.BuildCardAttribute.Energy);
             Assert.Equal(BuildCardMark.Length(), build.GetBytes().Length);
         }
 
@@ -228,13 +228,13 @@ namespace GameDemo.Tests
             Assert.Equal(2, player.ownLandNum);
             Assert.Equal(2, player.ecology);
             Assert.Equal(1, player.economy);
-            Assert.Equal(1.0f + 0.3f, player.scoll, 3);
+            Assert.Equal(1.0f + 0.3f, player.score, 3);
 
             player.DeleteDistrict(4);
             player.DeleteDistrict(6);
             Assert.Equal(new object[] { 3 }, player.ownLandIDArray.ToArray());
             Assert.Equal(1, player.energy);
-            Assert.Equal(1.0f, player.scoll, 3);
+            Assert.Equal(1.0f, player.score, 3);
         }
     }
 }

@@ -124,7 +124,7 @@ namespace GameDemo.Tests
             {
                 Character character = new Character();
                 character.Chars = c;
-                character.CharaterType = c == '\b' || c == '\t' || c == '\r' ? (characterType)c : characterType.Char;
+                character.CharacterType = c == '\b' || c == '\t' || c == '\r' ? (characterType)c : characterType.Char;
                 Nuclex.WindowInputCapturer.myCharacters.Add(character);
             }
         }
