@@ -63,10 +63,10 @@ namespace GameDemo
 
             InitCardNum();
             // The same offset picks each resource card's texture.
-            int temp = GlobalInfo.actionCardNum + GlobalInfo.buildCardNum;
+            int firstResourceCard = GlobalInfo.actionCardNum + GlobalInfo.buildCardNum;
             for (int i = 0; i < GlobalInfo.sourceCardNum; i++)
             {
-                MyButton butt = new MyButton(GlobalInfo.texture_littlecard[i + temp], null);
+                MyButton butt = new MyButton(GlobalInfo.texture_littlecard[i + firstResourceCard], null);
                 // Buttons sit 50 px apart. The count labels in Draw use the same step, offset by
                 // 15 px.
                 butt.position = new Vector2(position.X + 70 + 50 * i,position.Y + 20);
@@ -75,7 +75,7 @@ namespace GameDemo
             }
             for (int i = 0; i < GlobalInfo.sourceCardNum; i++)
             {
-                MyButton butt = new MyButton(GlobalInfo.texture_littlecard[i + temp], null);
+                MyButton butt = new MyButton(GlobalInfo.texture_littlecard[i + firstResourceCard], null);
                 butt.position = new Vector2(position.X + 70 + 50 * i, position.Y + 110);
                 butt.OnClick += this.OnClickOwnCardButton;
                 ownCardButtonList.Add(butt);
@@ -141,12 +141,12 @@ namespace GameDemo
 
         private void InitCardNum()
         {
-            int temp = GlobalInfo.actionCardNum + GlobalInfo.buildCardNum;
+            int firstResourceCard = GlobalInfo.actionCardNum + GlobalInfo.buildCardNum;
 
             for (int i = 0; i < usedResourceCard.Length; i++)
                 usedResourceCard[i] = 0;
             for (int i = 0; i < ownResourceCard.Length; i++)
-                ownResourceCard[i] = GlobalInfo.player.CardNum[i + temp];
+                ownResourceCard[i] = GlobalInfo.player.CardNum[i + firstResourceCard];
         }
 
         /// <summary>

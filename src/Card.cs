@@ -40,8 +40,8 @@ namespace GameDemo
             height = texture.Height;
             width = texture.Width;
             this.cardID = cardID;
-            // Only IDs below sourceCardNum get attribute values; others get zeros.
-            if(cardID<GlobalInfo.sourceCardNum)
+            // Only IDs below buildCardNum get attribute values; others get zeros.
+            if(cardID<GlobalInfo.buildCardNum)
                 this.buildCardAttribute = new GameDemo.Attribute(cardID);
             else
             this.buildCardAttribute = new GameDemo.Attribute();
@@ -61,7 +61,7 @@ namespace GameDemo
         public void DrawMiniCard(GameTime gameTime, SpriteBatch spriteBatch)
         {
             // Mini cards are scaled into a fixed size rectangle.
-            Rectangle dest = new Rectangle((int)position.X, (int)position.Y, GlobalInfo.minCardWidth, GlobalInfo.miniCardHeight);
+            Rectangle dest = new Rectangle((int)position.X, (int)position.Y, GlobalInfo.miniCardWidth, GlobalInfo.miniCardHeight);
             spriteBatch.Draw(texture, dest, Color.White);
         }
 

@@ -79,7 +79,7 @@ namespace GameDemo
         {
             string text = helpContent;
             string[] words = text.Split(' ');
-            int delth = 0;
+            int line = 0;
             string showDrawn = "";
             if (words.Length > 0)
             {
@@ -87,20 +87,20 @@ namespace GameDemo
             }
             for (int i = 1; i < words.Length; i++)
             {
-                int tempDrawnWidth = showDrawn.Length + words[i].Length;
-                if (tempDrawnWidth < 25)
+                int length = showDrawn.Length + words[i].Length;
+                if (length < 25)
                 {
                     showDrawn = showDrawn + " " + words[i];
                 }
                 else
                 {
-                    spriteBatch.DrawStringX(GlobalInfo.sfx, showDrawn, new Vector2(225, 170 + delth * 35), Color.Snow);
-                    delth++;
+                    spriteBatch.DrawStringX(GlobalInfo.sfx, showDrawn, new Vector2(225, 170 + line * 35), Color.Snow);
+                    line++;
                     showDrawn = words[i];
                 }
             }
 
-            spriteBatch.DrawStringX(GlobalInfo.sfx, showDrawn, new Vector2(225, 170 + delth * 35), Color.Snow);
+            spriteBatch.DrawStringX(GlobalInfo.sfx, showDrawn, new Vector2(225, 170 + line * 35), Color.Snow);
         }
 
         void ClickBack(Object obj, EventArgs e)

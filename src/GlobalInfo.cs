@@ -31,7 +31,7 @@ namespace GameDemo
         public const int buildCardNum = 3;
         public const int actionCardNum = 3;
         public const int sourceCardNum = 3;
-        public const int minCardWidth = 20;
+        public const int miniCardWidth = 20;
         public const int miniCardHeight = 30;
 
         public static ContentManager content;

@@ -112,7 +112,7 @@ namespace GameDemo
                         return;
                 }
 
-                int curPlayerID = 0;
+                int curPlayerIndex = 0;
                 int curUserNum = 0;
                 // 读取3个玩家的数据
                 for (int i = 0; i < 3; i++)
@@ -124,7 +124,7 @@ namespace GameDemo
                     if (tempID == GlobalInfo.player.id)
                     {
                         temp = GlobalInfo.player;
-                        curPlayerID = 0;
+                        curPlayerIndex = 0;
                     }
                     else
                     {
@@ -134,7 +134,7 @@ namespace GameDemo
                         curUserNum = ((Player)GlobalInfo.playerList[1]).id == tempID ? 1 : 2;
                         temp = (Player)GlobalInfo.playerList[curUserNum];
                         temp.id = tempID;
-                        curPlayerID = curUserNum;
+                        curPlayerIndex = curUserNum;
                     }
 
                     // 卡牌
@@ -150,7 +150,7 @@ namespace GameDemo
                     GlobalInfo.districts[Utility.ByteUtil.bytesToint32(recvBuff, sPos)].ownerID = temp.id;
                     sPos += 4;
                     // Slot 0 of the distribution is always the local player.
-                    distributeCard.SetCardNum(curPlayerID, temp.CardNum, false);
+                    distributeCard.SetCardNum(curPlayerIndex, temp.CardNum, false);
 
                 }
 

@@ -250,9 +250,9 @@ namespace GameDemo
                     thisMark.energyCardNum = costCard[2];
                     thisMark.CountResult();
 
-                    int num = GlobalInfo.buildCardNum + GlobalInfo.actionCardNum;
+                    int firstResourceCard = GlobalInfo.buildCardNum + GlobalInfo.actionCardNum;
                     for (int i = 0; i < costCard.Length; i++)
-                        myself.CardNum[i + num] -= costCard[i];
+                        myself.CardNum[i + firstResourceCard] -= costCard[i];
                 }
                 else if (thisMark.actionCardChosen.cardType == CardType.SupportCard)
                 {
@@ -283,14 +283,14 @@ namespace GameDemo
 
         private bool CanLocateCard(int landID)
         {
-            //0 ~ sourceCardNum -1 为建设卡
+            //0 ~ buildCardNum -1 为建设卡
             //之后到 buildCardNum + actionCardNum -1 为动作卡(购买土地，支援卡，资源转移)
 
             if (nPressCardType < 0)
                 return false;
 
             District district;
-            if(nPressCardType < GlobalInfo.sourceCardNum)   //建设卡
+            if(nPressCardType < GlobalInfo.buildCardNum)   //建设卡
             {
                 district = GlobalInfo.districts[landID];
                 if (district.ownerID != myself.id)

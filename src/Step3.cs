@@ -295,10 +295,10 @@ namespace GameDemo
                         player.CardNum[(int)actionCardMark.actionCardChosen.cardType]--; //　减去行动卡
                         if (actionCardMark.actionCardChosen.cardType == CardType.BuyLandCard)
                         {
-                            int firstHerry=GlobalInfo.buildCardNum+GlobalInfo.actionCardNum;
-                            player.CardNum[firstHerry] -= actionCardMark.moneyCardNum;
-                            player.CardNum[firstHerry + 1] -= actionCardMark.ecologyCardNum;
-                            player.CardNum[firstHerry + 2] -= actionCardMark.energyCardNum;
+                            int firstResourceCard=GlobalInfo.buildCardNum+GlobalInfo.actionCardNum;
+                            player.CardNum[firstResourceCard] -= actionCardMark.moneyCardNum;
+                            player.CardNum[firstResourceCard + 1] -= actionCardMark.ecologyCardNum;
+                            player.CardNum[firstResourceCard + 2] -= actionCardMark.energyCardNum;
                         }
                     }
 

@@ -67,10 +67,10 @@ namespace GameDemo
             try
             {
                 listener.Start();
-                Thread thdUDPlisten = new Thread(new ThreadStart(listenThread));
-                if (thdUDPlisten != null)
+                Thread thdListen = new Thread(new ThreadStart(listenThread));
+                if (thdListen != null)
                 {
-                    thdUDPlisten.Start();
+                    thdListen.Start();
                 }
                 return true;
             }
