@@ -79,7 +79,7 @@ namespace GameDemo
                             {
                                 if (getCardList[i, j1] > 0)//还有发牌
                                 {
-                                    Card tempCard = new Card(texture_card[j1], (CardType)((byte)j1), j1);
+                                    Card tempCard = new Card(texture_card[j1], (CardType)j1, j1);
                                     tempCard.position = startPosition;
                                     showCardLists[i].Add(tempCard);
                                     getCardList[i, j1]--;

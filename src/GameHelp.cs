@@ -77,8 +77,7 @@ namespace GameDemo
         /// </summary>
         void DrawHelpText(GameTime gameTime, SpriteBatch spriteBatch)
         {
-            string text = helpContent;
-            string[] words = text.Split(' ');
+            string[] words = helpContent.Split(' ');
             int line = 0;
             string showDrawn = "";
             if (words.Length > 0)

@@ -106,7 +106,7 @@ namespace GameDemo
             this.release_texture = release_texture;
             this.press_texture = press_texture;
             this.texture = release_texture;
-            this.size = new Vector2((float)release_texture.Width, (float)release_texture.Height);
+            this.size = new Vector2(release_texture.Width, release_texture.Height);
         }
         public void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {

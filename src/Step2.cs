@@ -222,7 +222,7 @@ namespace GameDemo
             {
                 BuildCardMark thisMark = new BuildCardMark();
                 thisMark.buildCardChosen = new Card(GlobalInfo.texture_minicard[nPressCardType],
-                                                    (CardType)(byte)nPressCardType, nPressCardType);
+                                                    (CardType)nPressCardType, nPressCardType);
 
                 thisMark.LandID = nMouseLandID;
                 District district = GlobalInfo.districts[nMouseLandID];
@@ -236,7 +236,7 @@ namespace GameDemo
             {
                 ActionCardMark thisMark = new ActionCardMark();
                 thisMark.actionCardChosen = new Card(GlobalInfo.texture_minicard[nPressCardType],
-                                                    (CardType)(byte)nPressCardType,nPressCardType);
+                                                    (CardType)nPressCardType,nPressCardType);
 
                 thisMark.LandID = nMouseLandID;
                 District district = GlobalInfo.districts[nMouseLandID];

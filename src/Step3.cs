@@ -368,16 +368,16 @@ namespace GameDemo
                     switch (buildCardMark.buildCardChosen.cardType)
                     {
                         case CardType.ForestCard:
-                            mapCard = new Card(GlobalInfo.texture_bcardResult[0], (CardType)(byte)GlobalInfo.buildCardMarkType.FORESTCARD, 0);
+                            mapCard = new Card(GlobalInfo.texture_bcardResult[0], (CardType)GlobalInfo.buildCardMarkType.FORESTCARD, 0);
                             mapCard.position = buildCardMark.buildCardChosen.position;
                             break;
                         case CardType.ManufacturingCard:
-                            mapCard = new Card(GlobalInfo.texture_bcardResult[1], (CardType)(byte)GlobalInfo.buildCardMarkType.MANUFACTURINGCARD, 1);
+                            mapCard = new Card(GlobalInfo.texture_bcardResult[1], (CardType)GlobalInfo.buildCardMarkType.MANUFACTURINGCARD, 1);
 
                             mapCard.position = buildCardMark.buildCardChosen.position;
                             break;
                         case CardType.PowerStationCard:
-                            mapCard = new Card(GlobalInfo.texture_bcardResult[2], (CardType)(byte)GlobalInfo.buildCardMarkType.POWERSTATIONCARD, 2);
+                            mapCard = new Card(GlobalInfo.texture_bcardResult[2], (CardType)GlobalInfo.buildCardMarkType.POWERSTATIONCARD, 2);
 
                             mapCard.position = buildCardMark.buildCardChosen.position;
                             break;
