@@ -183,7 +183,7 @@ namespace GameDemo
             //初始化玩家2内容
 
             cardPosition2 = new Vector2[nCardVariety];
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < nCardVariety; i++)
             {
                 // Player 2's grid is the same grid moved 810 pixels right, which lines it up with
                 // that player's parameter box at x=809.

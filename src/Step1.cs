@@ -230,7 +230,7 @@ namespace GameDemo
 
             TradeInfo ti = (TradeInfo)tradeInfoList[0];
             Player player = (Player)playerList[0];
-            if (index < 9) //点击种地数量名片
+            if (index < nCardType) //点击种地数量名片
             {
                 // At most four cards may be offered. A card type can only be added while the count
                 // already offered stays below what the player holds.
@@ -258,7 +258,7 @@ namespace GameDemo
                 // second slot) stops at i=3, so one card of type 2 is removed.
                 int size = 0;
                 int i;
-                for (i = 0; i < 9 && size < index - 18+1; i++)
+                for (i = 0; i < nCardType && size < index - 18+1; i++)
                     size += ti.nCard[i];
                 if (i == 0)
                     return;
@@ -270,9 +270,9 @@ namespace GameDemo
             {
                 int size = 0;
                 int i;
-                for (i = 9; i < 18 && size < index - 18 - 3; i++)
+                for (i = nCardType; i < 18 && size < index - 18 - 3; i++)
                     size += ti.nCard[i];
-                if (i == 9)
+                if (i == nCardType)
                     return;
 
                 ti.nCard[i - 1]--;
@@ -309,10 +309,10 @@ namespace GameDemo
                 if (CanMatch(index1))
                 {
                     TradeInfo ti2 = (TradeInfo)tradeInfoList[index1];
-                    for (int i = 0; i < 9; i++)
-                        ti1.nCard[i + 9] = ti2.nCard[i];
-                    for (int i = 9; i < 18; i++)
-                        ti1.nCard[i - 9] = ti2.nCard[i];
+                    for (int i = 0; i < nCardType; i++)
+                        ti1.nCard[i + nCardType] = ti2.nCard[i];
+                    for (int i = nCardType; i < 18; i++)
+                        ti1.nCard[i - nCardType] = ti2.nCard[i];
 
                     ti1.nGiveCardCnt = ti2.nWantCardCnt;
                     ti1.nWantCardCnt = ti2.nGiveCardCnt;
@@ -383,7 +383,7 @@ namespace GameDemo
                 width = 140.0f / ti.nGiveCardCnt;
                 pos.X = (i - 1) * 390 + 60;       //让出名片
 
-                for (int j = 0; j < 9; j++)
+                for (int j = 0; j < nCardType; j++)
                 {
                     for (int k = 0; k < ti.nCard[j]; k++)
                     {
@@ -394,11 +394,11 @@ namespace GameDemo
 
                 width = 140.0f / ti.nWantCardCnt;
                 pos.X = (i - 1) * 390 + 260;       //请求名片
-                for (int j = 9; j < 18; j++)
+                for (int j = nCardType; j < 18; j++)
                 {
                     for (int k = 0; k < ti.nCard[j]; k++)
                     {
-                        spriteBatch.Draw(texture_littlecard[j - 9], pos, Color.White);
+                        spriteBatch.Draw(texture_littlecard[j - nCardType], pos, Color.White);
                         pos.X += width;
                     }
                 }
@@ -410,7 +410,7 @@ namespace GameDemo
 
 
             int cntHide=0;
-            for (int j = 0; j < 9; j++)
+            for (int j = 0; j < nCardType; j++)
             {
                 for (int k = 0; k < ti.nCard[j]; k++)
                 {
@@ -425,9 +425,9 @@ namespace GameDemo
             }
 
             cntHide = 0;
-            for (int j = 0; j < 9; j++)
+            for (int j = 0; j < nCardType; j++)
             {
-                for (int k = 0; k < ti.nCard[j + 9]; k++)
+                for (int k = 0; k < ti.nCard[j + nCardType]; k++)
                 {
                     ((MyButton)(cardList[cntHide + 18 + 4])).Release_Texture = texture_littlecard[j];
                     ((MyButton)(cardList[cntHide + 18 + 4])).IsHide = false;
@@ -596,7 +596,7 @@ namespace GameDemo
             {
                 if (ti.nCard[i] < 0)
                     return false;
-                if (i < 9) give += ti.nCard[i]; else want += ti.nCard[i];
+                if (i < nCardType) give += ti.nCard[i]; else want += ti.nCard[i];
             }
             return give == ti.nGiveCardCnt && want == ti.nWantCardCnt;
         }
@@ -623,9 +623,9 @@ namespace GameDemo
             if (ti.nGiveCardCnt == 0 || ti.nWantCardCnt == 0)
                 return false;
 
-            for (int i = 9; i < 18; i++)
+            for (int i = nCardType; i < 18; i++)
             {
-                if (ti.nCard[i] > player.CardNum[i - 9])
+                if (ti.nCard[i] > player.CardNum[i - nCardType])
                     return false;
             }
             return true;
@@ -643,14 +643,14 @@ namespace GameDemo
             if (ti1.nGiveCardCnt == 0 || ti1.nWantCardCnt == 0 ||
                 ti2.nGiveCardCnt == 0 || ti2.nWantCardCnt == 0)
                 return false;
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < nCardType; i++)
             {
-                if (ti1.nCard[i] != ti2.nCard[i + 9])
+                if (ti1.nCard[i] != ti2.nCard[i + nCardType])
                     return false;
             }
-            for (int i = 9; i < 18; i++)
+            for (int i = nCardType; i < 18; i++)
             {
-                if (ti1.nCard[i] != ti2.nCard[i - 9])
+                if (ti1.nCard[i] != ti2.nCard[i - nCardType])
                     return false;
             }
             return true;
@@ -669,10 +669,10 @@ namespace GameDemo
             TradeInfo ti1 = (TradeInfo)tradeInfoList[nIndex1];
             TradeInfo ti2 = (TradeInfo)tradeInfoList[nIndex2];
             
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < nCardType; i++)
             {
-                p1.CardNum[i] += ti1.nCard[i + 9] - ti1.nCard[i];
-                p2.CardNum[i] += ti2.nCard[i + 9] - ti2.nCard[i];
+                p1.CardNum[i] += ti1.nCard[i + nCardType] - ti1.nCard[i];
+                p2.CardNum[i] += ti2.nCard[i + nCardType] - ti2.nCard[i];
             }
 
             for (int i = 0; i < 18; i++)

@@ -171,15 +171,15 @@ namespace GameDemo
                 else if (nPressCardType < GlobalInfo.buildCardNum + GlobalInfo.actionCardNum)
                     step2State = Step2State.ActionCardChosen;
 
-                if (nPressCardType == 3)
+                if (nPressCardType == (int)CardType.BuyLandCard)
                 {
                     buyLandOperatingBoard.IsEnd = false;
                 }
-                else if (nPressCardType == 4)
+                else if (nPressCardType == (int)CardType.SupportCard)
                 {
                     supportOperatingBoard.IsEnd = false;
                 }
-                else if (nPressCardType == 5)
+                else if (nPressCardType == (int)CardType.ResourceTransferCard)
                 {
                     transferOperatingBoard.IsEnd = false;
                 }
@@ -189,9 +189,9 @@ namespace GameDemo
         private void OnClickMap(object obj, EventArgs e)
         {
 
-            if(nPressCardType ==3&& !buyLandOperatingBoard.IsEnd)
+            if(nPressCardType == (int)CardType.BuyLandCard && !buyLandOperatingBoard.IsEnd)
                 return;
-            else if(nPressCardType ==4 )
+            else if(nPressCardType == (int)CardType.SupportCard)
             {
                 if (!supportOperatingBoard.IsEnd)
                 {
@@ -202,7 +202,7 @@ namespace GameDemo
                     mouseLandColorType = DistrctColorType.MO_CanLocate;
                 }
             }
-            else if(nPressCardType == 5)
+            else if(nPressCardType == (int)CardType.ResourceTransferCard)
             {
                 if (!transferOperatingBoard.IsEnd)
                 {
@@ -300,7 +300,7 @@ namespace GameDemo
             else if (nPressCardType < GlobalInfo.buildCardNum + GlobalInfo.actionCardNum) //行动卡
             {
                 district = GlobalInfo.districts[landID];
-                if(nPressCardType == 3) //购买土地
+                if(nPressCardType == (int)CardType.BuyLandCard) //购买土地
                 {
                     if (district.ownerID == myself.id)
                         return false;

@@ -105,9 +105,7 @@ namespace GameDemo
 
         private CompeteInformation GetActionCardInfo()
         {
-            int num = 13;
-
-            CompeteInformation competeInf = new CompeteInformation(num);
+            CompeteInformation competeInf = new CompeteInformation(GlobalInfo.districts.Length);
             for (int i = 0; i < GlobalInfo.playerList.Count; i++)
             {
                 Player player = (Player)GlobalInfo.playerList[i];
@@ -163,7 +161,7 @@ namespace GameDemo
 
         public void HarvestResource()
         {
-            for(int i=0;i<13;i++)
+            for(int i=0;i<GlobalInfo.districts.Length;i++)
             {
                 int ownerID = GlobalInfo.districts[i].ownerID;
                 if (ownerID < 0)
@@ -173,9 +171,9 @@ namespace GameDemo
                 {
                     if (player.id == ownerID)
                     {
-                        player.CardNum[6] += GlobalInfo.districts[i].attribute.Economy * 2;
-                        player.CardNum[7] += GlobalInfo.districts[i].attribute.Ecology * 2;
-                        player.CardNum[8] += GlobalInfo.districts[i].attribute.Energy * 2;
+                        player.CardNum[(int)CardType.MoneyCard] += GlobalInfo.districts[i].attribute.Economy * 2;
+                        player.CardNum[(int)CardType.CarbonCard] += GlobalInfo.districts[i].attribute.Ecology * 2;
+                        player.CardNum[(int)CardType.PowerCard] += GlobalInfo.districts[i].attribute.Energy * 2;
                     }
                 }
             }
@@ -328,7 +326,7 @@ namespace GameDemo
 
         private static bool IsLandID(int landID)
         {
-            return landID >= 0 && landID < 13;
+            return landID >= 0 && landID < GlobalInfo.districts.Length;
         }
 
         private static bool IsCardType(CardType cardType)
@@ -396,7 +394,7 @@ namespace GameDemo
         private void ExecuteActionCard_Step()
         {
             bool bHaveAction = false;
-            while (nActionLandID < 13)
+            while (nActionLandID < GlobalInfo.districts.Length)
             {               
                 if(competeInf.bestBuyers[nActionLandID].Result>0)
                 {

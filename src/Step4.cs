@@ -118,7 +118,7 @@ namespace GameDemo
             {
                 int maxOwnLandNum = 0;
                 // All 13 districts must have an owner before a winner is chosen.
-                for (int i = 0; i < 13; i++)
+                for (int i = 0; i < GlobalInfo.districts.Length; i++)
                 {
                     if (GlobalInfo.districts[i].ownerID == -1)
                         return;
