@@ -49,17 +49,17 @@ namespace GameDemo
         {
             if (!bEnd)
             {
-                float time_t = 0.2f;
+                float timePerCard = 0.2f;
                 time += gameTime.ElapsedGameTime.TotalSeconds;
-                if (time > time_t)//fetch a card
+                if (time > timePerCard)//fetch a card
                 {
                     time = 0;
-                    bool bend = true;
+                    bool bAllDealt = true;
                     for (int i = 0; i < 3; i++)
                     {
                         if (!endStatus[i])
                         {
-                            bend = false;
+                            bAllDealt = false;
                             int nCount = showCardLists[i].Count;
                             if (nCount > 0)//局部变
                             {
@@ -91,7 +91,7 @@ namespace GameDemo
                         }
                     }
 
-                    if (bend)
+                    if (bAllDealt)
                         bEnd = true;
                 }
                 else//move
@@ -109,8 +109,8 @@ namespace GameDemo
                             else
                                 tempPosition = new Vector2((nCount - 1) * 50 + position.X + 30, i * 160 + position.Y + 50);
 
-                            ((Card)showCardLists[i][nCount - 1]).position.X = (tempPosition.X - startPosition.X) * (float)time / time_t + startPosition.X;
-                            ((Card)showCardLists[i][nCount - 1]).position.Y = (tempPosition.Y - startPosition.Y) * (float)time / time_t + startPosition.Y;
+                            ((Card)showCardLists[i][nCount - 1]).position.X = (tempPosition.X - startPosition.X) * (float)time / timePerCard + startPosition.X;
+                            ((Card)showCardLists[i][nCount - 1]).position.Y = (tempPosition.Y - startPosition.Y) * (float)time / timePerCard + startPosition.Y;
                         }
                     }
                 }

@@ -113,7 +113,6 @@ namespace GameDemo
                 }
 
                 int curPlayerIndex = 0;
-                int curUserNum = 0;
                 // 读取3个玩家的数据
                 for (int i = 0; i < 3; i++)
                 {
@@ -131,10 +130,9 @@ namespace GameDemo
                         // The other players already carry the ids ReceivePlayerMessage gave them
                         // with their names, so the packet's id picks the slot. The local player
                         // uses distribution slot 0.
-                        curUserNum = ((Player)GlobalInfo.playerList[1]).id == tempID ? 1 : 2;
-                        temp = (Player)GlobalInfo.playerList[curUserNum];
+                        curPlayerIndex = ((Player)GlobalInfo.playerList[1]).id == tempID ? 1 : 2;
+                        temp = (Player)GlobalInfo.playerList[curPlayerIndex];
                         temp.id = tempID;
-                        curPlayerIndex = curUserNum;
                     }
 
                     // 卡牌
